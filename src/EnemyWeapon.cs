@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// Fires at the player within 30 units every 0.5 s, and reloads for 2 s after a clip of 10 shots.
+/// </summary>
+public class EnemyWeapon : MonoBehaviour {
+    public bool isShooting;
+    public bool reload;
+    private Transform pl;
+    private int shots;
+    private float savedTime;
+
+    void Start()
+    {
+        pl = GameObject.FindGameObjectWithTag("Player").transform;
+    }
+
+    void Update()
+    {
+        savedTime += Time.deltaTime;
+        if (reload && savedTime > 2f)
+        {
+            reload = false;
+            shots = 0;
+        }
+        isShooting = !reload && Vector3.Distance(pl.position, transform.position) < 30;
+        if (isShooting && savedTime > 0.5f)
+        {
+            // The same hit as the melee enemy's: damage 10 and the position it came from.
+            object[] array = new object[2] { 10f, transform.position };
+            pl.SendMessageUpwards("ApplyDamage", array, SendMessageOptions.DontRequireReceiver);
+            savedTime = 0;
+            shots++;
+            if (shots == 10)
+            {
+                reload = true;
+                isShooting = false;
+            }
+        }
+    }
+}
