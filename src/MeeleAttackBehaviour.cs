@@ -51,6 +51,7 @@ public class MeeleAttackBehaviour : AIPath {
 	
     protected void Update () 
     {
+        var hadTarget = target != null;
         // Beyond 100 units the enemy is removed; the rest of this frame still runs before
         // destruction.
         if (Vector3.Distance(pl.position, transform.position) > 100.0f)
@@ -137,7 +138,7 @@ public class MeeleAttackBehaviour : AIPath {
         else
         {
             // Only clears fight music; a blowout or underground state set elsewhere is left alone.
-            if (ambient.state == AmbientState.fight)
+            if (hadTarget && ambient.state == AmbientState.fight)
             {
                 ambient.SetState(AmbientState.none);
             }
@@ -169,7 +170,7 @@ public class MeeleAttackBehaviour : AIPath {
     /// </summary>
     void OnDisable()
     {
-        if (ambient.state == AmbientState.fight)
+        if (target != null && ambient.state == AmbientState.fight)
         {
             ambient.SetState(AmbientState.none);
         }
@@ -177,7 +178,7 @@ public class MeeleAttackBehaviour : AIPath {
 
     void OnDestroy()
     {
-        if (ambient.state == AmbientState.fight)
+        if (target != null && ambient.state == AmbientState.fight)
         {
             ambient.SetState(AmbientState.none);
         }

@@ -27,6 +27,7 @@ public class RangeAttackBehaviour : AIPath {
 
     void Update()
     {
+        var hadTarget = target != null;
         // Same rules as the melee enemy: removed beyond 100 units, chasing only within 30.
         if (Vector3.Distance(pl.position, transform.position) > 100.0f)
         {
@@ -98,7 +99,7 @@ public class RangeAttackBehaviour : AIPath {
         }
         else
         {
-            if (ambient.state == AmbientState.fight)
+            if (hadTarget && ambient.state == AmbientState.fight)
             {
                 ambient.SetState(AmbientState.none);
             }
@@ -118,7 +119,7 @@ public class RangeAttackBehaviour : AIPath {
     /// </summary>
     void OnDisable()
     {
-        if (ambient.state == AmbientState.fight)
+        if (target != null && ambient.state == AmbientState.fight)
         {
             ambient.SetState(AmbientState.none);
         }
@@ -126,7 +127,7 @@ public class RangeAttackBehaviour : AIPath {
 
     void OnDestroy()
     {
-        if (ambient.state == AmbientState.fight)
+        if (target != null && ambient.state == AmbientState.fight)
         {
             ambient.SetState(AmbientState.none);
         }

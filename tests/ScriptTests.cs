@@ -192,6 +192,17 @@ public class ScriptTests {
         Assert.Equal(AmbientState.normal, ambient.state);
     }
 
+    [Fact]
+    public void AFarRangedEnemyLeavesTheFightMusicOfANearOne()
+    {
+        Player();
+        Ranged(new Vector3(50, 0, 0));
+        var ambient = Ambient();
+        Ranged(new Vector3(10, 0, 0));
+        Run(1);
+        Assert.Equal("fight", ambient.source.clip.name);
+    }
+
     [Theory, InlineData("melee"), InlineData("ranged")]
     public void FightMusicNeverReplacesBlowout(string kind)
     {
