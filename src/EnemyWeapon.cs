@@ -6,13 +6,13 @@ using UnityEngine;
 public class EnemyWeapon : MonoBehaviour {
     public bool isShooting;
     public bool reload;
-    private Transform pl;
+    private Transform player;
     private int shots;
     private float savedTime;
 
     void Start()
     {
-        pl = GameObject.FindGameObjectWithTag("Player").transform;
+        player = GameObject.FindGameObjectWithTag("Player").transform;
     }
 
     void Update()
@@ -23,12 +23,12 @@ public class EnemyWeapon : MonoBehaviour {
             reload = false;
             shots = 0;
         }
-        isShooting = !reload && Vector3.Distance(pl.position, transform.position) < 30;
+        isShooting = !reload && Vector3.Distance(player.position, transform.position) < 30;
         if (isShooting && savedTime > 0.5f)
         {
             // The same hit as the melee enemy's: damage 10 and the position it came from.
             object[] array = new object[2] { 10f, transform.position };
-            pl.SendMessageUpwards("ApplyDamage", array, SendMessageOptions.DontRequireReceiver);
+            player.SendMessageUpwards("ApplyDamage", array, SendMessageOptions.DontRequireReceiver);
             savedTime = 0;
             shots++;
             if (shots == 10)

@@ -10,7 +10,7 @@ public class MeeleAttackBehaviour : AIPath {
     public string walk;
     public string attack;
 
-    private Transform pl;
+    private Transform player;
     private int currentPoint = 0;
     private float delay;
     private float savedTime;
@@ -28,7 +28,7 @@ public class MeeleAttackBehaviour : AIPath {
         // throw.
         ambient = UnityEngine.Object.FindObjectOfType<AmbientManager>();
         // Needs an object tagged Player at start, or this throws.
-        pl = GameObject.FindGameObjectWithTag("Player").transform;
+        player = GameObject.FindGameObjectWithTag("Player").transform;
         // Higher layers take priority, so attack (10) overrides walk (5), which overrides idle
         // (1).
         anim[walk].layer = 5;
@@ -54,16 +54,16 @@ public class MeeleAttackBehaviour : AIPath {
         var hadTarget = target != null;
         // Beyond 100 units the enemy is removed; the rest of this frame still runs before
         // destruction.
-        if (Vector3.Distance(pl.position, transform.position) > 100.0f)
+        if (Vector3.Distance(player.position, transform.position) > 100.0f)
         {
             Destroy(gameObject);
         }
 
         // Aggro radius is 30 units; outside it the target is cleared and the path stops being
         // followed.
-        if (Vector3.Distance(pl.position, transform.position) < 30)
+        if (Vector3.Distance(player.position, transform.position) < 30)
         {
-            target = pl;
+            target = player;
         }
         else
         {

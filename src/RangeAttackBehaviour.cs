@@ -3,7 +3,7 @@ using UnityEngine;
 public class RangeAttackBehaviour : AIPath {
 
     public Animator animator;
-    private Transform pl;
+    private Transform player;
     private float animspeed;
     private Locomotion locomotion;
     public EnemyWeapon weapon;
@@ -13,7 +13,7 @@ public class RangeAttackBehaviour : AIPath {
     void Start()
     {
         ambient = UnityEngine.Object.FindObjectOfType<AmbientManager>();
-        pl = GameObject.FindGameObjectWithTag("Player").transform;
+        player = GameObject.FindGameObjectWithTag("Player").transform;
         if (!animator)
         {
             animator = gameObject.GetComponent<Animator>();
@@ -29,14 +29,14 @@ public class RangeAttackBehaviour : AIPath {
     {
         var hadTarget = target != null;
         // Same rules as the melee enemy: removed beyond 100 units, chasing only within 30.
-        if (Vector3.Distance(pl.position, transform.position) > 100.0f)
+        if (Vector3.Distance(player.position, transform.position) > 100.0f)
         {
             Destroy(gameObject);
         }
 
-        if (Vector3.Distance(pl.position, transform.position) < 30)
+        if (Vector3.Distance(player.position, transform.position) < 30)
         {
-            target = pl;
+            target = player;
         }
         else
         {
