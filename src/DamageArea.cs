@@ -11,8 +11,7 @@ public class DamageArea : MonoBehaviour
         // While the player stays inside, 10 damage is dealt about every 0.5 s.
         if (stay && saveTime > 0.5f)
         {
-            object[] array = new object[2] { 10f, transform.position };
-            target.gameObject.SendMessageUpwards("ApplyDamage", array, SendMessageOptions.DontRequireReceiver);
+            target.gameObject.SendMessageUpwards("ApplyDamage", new object[] { 10f, transform.position }, SendMessageOptions.DontRequireReceiver);
             saveTime = 0;
         }
         // The timer keeps running outside, so entering after a long wait hits on the next frame.

@@ -27,8 +27,7 @@ public class EnemyWeapon : MonoBehaviour {
         if (isShooting && savedTime > 0.5f)
         {
             // The same hit as the melee enemy's: damage 10 and the position it came from.
-            object[] array = new object[2] { 10f, transform.position };
-            player.SendMessageUpwards("ApplyDamage", array, SendMessageOptions.DontRequireReceiver);
+            player.SendMessageUpwards("ApplyDamage", new object[] { 10f, transform.position }, SendMessageOptions.DontRequireReceiver);
             savedTime = 0;
             shots++;
             if (shots == 10)

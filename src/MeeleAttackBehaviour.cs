@@ -159,8 +159,7 @@ public class MeeleAttackBehaviour : AIPath {
     {        
         anim.CrossFade(attack);
         // ApplyDamage receives an array: damage 10 and the position the hit came from.
-        object[] array = new object[2] { 10f, transform.position };
-        target.SendMessageUpwards("ApplyDamage", array, SendMessageOptions.DontRequireReceiver);
+        target.SendMessageUpwards("ApplyDamage", new object[] { 10f, transform.position }, SendMessageOptions.DontRequireReceiver);
         savedTime = 0;
         
     }
