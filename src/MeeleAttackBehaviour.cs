@@ -109,8 +109,8 @@ public class MeeleAttackBehaviour : AIPath {
                 velocity = Vector3.zero;
             }
 
-            var right = tr.InverseTransformDirection(velocity);
-            right.y = 0;
+            var localVelocity = tr.InverseTransformDirection(velocity);
+            localVelocity.y = 0;
 
             if (velocity.sqrMagnitude <= sleepVelocity * sleepVelocity)
             {
@@ -123,7 +123,7 @@ public class MeeleAttackBehaviour : AIPath {
                 anim.Blend(walk, 1, 0.2f);
 
                 // Negative forward speed plays idle backwards, as when the enemy walks backwards.
-                anim[idle].speed = right.z * animationSpeed;
+                anim[idle].speed = localVelocity.z * animationSpeed;
             }
 
             savedTime += Time.deltaTime;

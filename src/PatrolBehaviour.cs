@@ -81,8 +81,8 @@ public class PatrolBehaviour : AIPath {
             velocity = Vector3.zero;
         }
 
-        var right = tr.InverseTransformDirection(velocity);
-        right.y = 0;
+        var localVelocity = tr.InverseTransformDirection(velocity);
+        localVelocity.y = 0;
 
         if (velocity.sqrMagnitude <= sleepVelocity * sleepVelocity)
         {
@@ -95,7 +95,7 @@ public class PatrolBehaviour : AIPath {
             anim.Blend(walk, 1, 0.2f);
 
             //The animations are played backwards if the speed is negative
-            anim[idle].speed = right.z * animationSpeed;
+            anim[idle].speed = localVelocity.z * animationSpeed;
         }
     }
 	
