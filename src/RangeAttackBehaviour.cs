@@ -92,8 +92,6 @@ public class RangeAttackBehaviour : AIPath {
                 animator.SetBool("Shoot", weapon.isShooting);
                 animator.SetBool("Reload", weapon.reload);
             }
-            var right = tr.InverseTransformDirection(velocity);
-            right.y = 0;
 
             
         }
