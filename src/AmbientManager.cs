@@ -71,10 +71,10 @@ public class AmbientManager : MonoBehaviour {
         }
     }
 
-    void PlaySound(AudioClip[] clip, bool loop, AmbientState currentState)
+    void PlaySound(AudioClip[] clips, bool loop, AmbientState currentState)
     {
         // An empty clip array throws; one clip is chosen at random each time the state changes.
-        source.clip = clip[Random.Range(0, clip.Length)];
+        source.clip = clips[Random.Range(0, clips.Length)];
         source.loop = loop;
         source.Play();
         // Recording the state here prevents the clip restarting every frame.
